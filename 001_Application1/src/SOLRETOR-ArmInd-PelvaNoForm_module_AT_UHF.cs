@@ -29,7 +29,7 @@ namespace MILENO
         public static bool exitThread = false; // множественное чтение из разных потоков не требует lock
         public static bool isRunning = false; // множественное чтение из разных потоков не требует lock
 
-        public RFID_RESULT result = RFID_RESULT.RFID_ERROR_UNKNOWN;
+        public RFID_RESULT result = RFID_RESULT.RFID_API_UNKNOWN_FAULT;
         public HW_OPTIONS hwOptions;
         
         public bool BIsConnected = false;
@@ -80,7 +80,7 @@ namespace MILENO
             TagData TD = new TagData();
             TD.szEPC = "";
             MEM_BANK membank;
-            membank = MEM_BANK.RFID_14443A_UID;
+            membank = MEM_BANK.RFID_EPC_BANK;
             uint startoffset;
             startoffset = 2;
             uint num;
@@ -94,7 +94,7 @@ namespace MILENO
             rfid.OperationTime = 2;
             result = rfid.ReadMemBank(isBackgroundRead, membank, startoffset, num, false, null, buffer);
             rfid.OperationTime = 0;
-            if (result == RFID_RESULT.RFID_OK)
+            if (result == RFID_RESULT.RFID_RESULT_OK)
             {
                 outEPC=buffer.Substring(0, buffer.IndexOf('\0'));
                 outTID = GetTID(outEPC);
@@ -113,14 +113,14 @@ namespace MILENO
             bool isBackgroundRead;
             isBackgroundRead = true;
             MEM_BANK membank;
-            membank = MEM_BANK.RFID_ISO15693_TID;
+            membank = MEM_BANK.RFID_TID_BANK;
             string outTID = string.Empty;
             string chbuf = string.Empty;
             string szTID = new string('\0', 1024);
             string mbuffer = new string('\0', 1024);
             RFIDMASKPARAMS MaskParam = new RFIDMASKPARAMS();
             MaskParam.MaskPattern = szEPC;
-            MaskParam.MemBank = MEM_BANK.RFID_14443A_UID;
+            MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 8;
 
             try
@@ -131,7 +131,7 @@ namespace MILENO
             }
             catch (Exception e) { 
             }
-            if (result == RFID_RESULT.RFID_ERROR_NO_TAG_FOUND)
+            if (result == RFID_RESULT.RFID_RESULT_NO_TAG_RESPONSE)
                 {
                     string buffer = new string('\0', 1024);
                     string outMem="";
@@ -144,7 +144,7 @@ namespace MILENO
                         rfid.OperationTime = 0;
                     }
                     catch { }
-                    if (result == RFID_RESULT.RFID_OK)
+                    if (result == RFID_RESULT.RFID_RESULT_OK)
                     {
                         outMem = buffer.Substring(0, buffer.IndexOf('\0'));
                         // ищем начало TID
@@ -165,7 +165,7 @@ namespace MILENO
               }
             
 
-            if (result == RFID_RESULT.RFID_OK)
+            if (result == RFID_RESULT.RFID_RESULT_OK)
             {
                 chbuf = szTID.Substring(0, szTID.IndexOf('\0'));
                 sT=chbuf ;
@@ -185,11 +185,11 @@ namespace MILENO
             string szTID = new string('\0', 1024);
             RFIDMASKPARAMS MaskParam = new RFIDMASKPARAMS();
             MaskParam.MaskPattern = szEPCMask;
-            MaskParam.MemBank = MEM_BANK.RFID_14443A_UID;
+            MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 8;
 
             MEM_BANK membank;
-            membank = MEM_BANK.RFID_14443A_UID;
+            membank = MEM_BANK.RFID_EPC_BANK;
             try
             {
                 rfid.OperationTime = 2000;
@@ -198,7 +198,7 @@ namespace MILENO
             }
             catch (Exception e) { }
 
-            if (result == RFID_RESULT.RFID_OK)
+            if (result == RFID_RESULT.RFID_RESULT_OK)
             {
                 sT = result.ToString() ;
             }
@@ -212,18 +212,18 @@ namespace MILENO
             isBackgroundRead = true;
             RFIDMASKPARAMS MaskParam = new RFIDMASKPARAMS();
             MaskParam.MaskPattern = szEPCMask;
-            MaskParam.MemBank = MEM_BANK.RFID_14443A_UID;
+            MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 8;
 
             try
             {
                 rfid.OperationTime = 2000;
-                result = rfid.Permalock(isBackgroundRead, PERMALOCK_FIELD.RESERVED, true, false, null, ref MaskParam);
+                result = rfid.Permalock(isBackgroundRead, PERMALOCK_FIELD.RFID_EPC, true, false, null, ref MaskParam);
                 rfid.OperationTime = 0;
             }
             catch (Exception e) { }
 
-            if (result == RFID_RESULT.RFID_OK)
+            if (result == RFID_RESULT.RFID_RESULT_OK)
             {
                 sT = result.ToString();
             }
@@ -292,13 +292,13 @@ namespace MILENO
                 rfid = new RfidApi();
 
                 result = rfid.PowerOn();
-                if (result != RFID_RESULT.RFID_OK)
+                if (result != RFID_RESULT.RFID_RESULT_OK)
                 {
                         MessageBox.Show("PowerOn : " + result.ToString());
                     return b;
                 }
                 result = rfid.Open();
-                if (result != RFID_RESULT.RFID_OK )
+                if (result != RFID_RESULT.RFID_RESULT_OK )
                 {
                     return b;
                 }
@@ -347,7 +347,7 @@ namespace MILENO
         private void StopReading()
         {
             result = rfid.Stop();
-            if (result != RFID_RESULT.RFID_OK)
+            if (result != RFID_RESULT.RFID_RESULT_OK)
             {
                 MessageBox.Show("Stop : " + result.ToString());
             }
@@ -359,7 +359,7 @@ namespace MILENO
             bool isBackgroundRead;
             isBackgroundRead = true;
             MEM_BANK membank;
-            membank = MEM_BANK.RFID_ISO15693_TID;
+            membank = MEM_BANK.RFID_TID_BANK;
             string outEPC = string.Empty;
             string outTID = string.Empty;
             string szEPC = new string('\0', 1024);
@@ -367,7 +367,7 @@ namespace MILENO
 
             RFIDMASKPARAMS MaskParam = new RFIDMASKPARAMS();
             MaskParam.MaskPattern = "3000" + EPC;
-            MaskParam.MemBank = MEM_BANK.RFID_14443A_UID;
+            MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 4;
             try
             {
@@ -380,7 +380,7 @@ namespace MILENO
 
             }
 
-            if (result == RFID_RESULT.RFID_OK)
+            if (result == RFID_RESULT.RFID_RESULT_OK)
             {
                 outTID = szTID.Substring(0, szTID.IndexOf('\0'));
                 BReadTID = false;
@@ -417,7 +417,7 @@ namespace MILENO
             rfid.GetResult(res, cbData.CallbackType, cbData.wParam, cbData.lParam);
             res.Substring(0, res.IndexOf('\0'));
 
-            if (cbData.CallbackType == RFID_CALLBACK_TYPE.TYPE_TAG)
+            if (cbData.CallbackType == RFID_CALLBACK_TYPE.RESULT_ADD_TAG_RESPONSE)
             {
             }
 

@@ -185,10 +185,10 @@ namespace MILENO
 		    {
                 try
                 {
-                    string assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().GetName().CodeBase;
+                    string assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().Location;
                     string path = Path.GetDirectoryName(assemblyLocation);
-                    dtSetting.ReadXml(path + "\\DatasetFormat\\Settings.xml");
-                    myAtidUHF.ccChipDictionary.LoadDT(path + "\\DatasetFormat\\TagChipDictionary.xml");
+                    dtSetting.ReadXml(path + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + "Settings.xml");
+                    myAtidUHF.ccChipDictionary.LoadDT(path + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + "TagChipDictionary.xml");
                 }
                 catch (Exception reading_setting_error)
                 {
@@ -221,9 +221,9 @@ namespace MILENO
 
                 try
                 {
-                    string assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().GetName().CodeBase;
+                    string assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().Location;
                     string path = Path.GetDirectoryName(assemblyLocation);
-                    dtSetting.WriteXml(path + "\\DatasetFormat\\Settings.xml");
+                    dtSetting.WriteXml(path + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + "Settings.xml");
                 }
                 catch (Exception file_error)
                 {}
@@ -1008,6 +1008,7 @@ namespace MILENO
 
         private void FormSearch_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            this.Closing -= new System.ComponentModel.CancelEventHandler(this.FormSearch_Closing);
             if (panelState.BackColor == System.Drawing.Color.Green)
             {
                 panelState.BackColor = System.Drawing.Color.Gray;
@@ -1019,6 +1020,7 @@ namespace MILENO
                 
                 this.Refresh();
                 ShowWindow(taskPanelPtr, 1);
+                myAtidUHF.CloseReader();
                 Application.Exit();
         }
 
@@ -1041,9 +1043,9 @@ namespace MILENO
                 string sCurDir = AppDomain.CurrentDomain.ToString();
                 String szAssemblyPath = "";
 
-                String assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().GetName().CodeBase;
+                String assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().Location;
                 szAssemblyPath = Path.GetDirectoryName(assemblyLocation);
-                sCurDir = szAssemblyPath + "\\DatasetFormat\\" + szOutFile;
+                sCurDir = szAssemblyPath + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + szOutFile;
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
 
@@ -1152,7 +1154,7 @@ namespace MILENO
 
         public static string DecToBinaryValue(string decValue, int charLength)
         {
-            return ChipClass.AddZero(Convert.ToString(Convert.ToInt64(decValue), 2), charLength);
+            return AddZero(Convert.ToString(Convert.ToInt64(decValue), 2), charLength);
         }
             
 

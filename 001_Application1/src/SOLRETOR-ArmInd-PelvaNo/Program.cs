@@ -144,7 +144,7 @@ namespace MILENO
             this.labelSerial.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(49)))), ((int)(((byte)(67)))));
             this.labelSerial.Location = new System.Drawing.Point(3, 172);
             this.labelSerial.Name = "labelSerial";
-            this.labelSerial.Size = new System.Drawing.Size(232, 12);
+            this.labelSerial.Size = new System.Drawing.Size(232, 13);
             this.labelSerial.Text = "Считыватель №: ";
             this.labelSerial.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
@@ -272,6 +272,26 @@ namespace MILENO.Properties {
                 object obj = ResourceManager.GetObject("rfid_emblem_SU3_icon1", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
+        }
+    }
+}
+
+namespace MILENO
+{
+    public static class Program
+    {
+        public static FormSearch formSearch;
+
+        [STAThread]
+        public static void Main()
+        {
+            formSearch = new FormSearch();
+            Application.Run(new FormSplash());
+        }
+
+        public static void ProcessNewTag(string epc, string tid)
+        {
+            formSearch.ProcessTag(epc, tid);
         }
     }
 }

@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
+[module: DefaultCharSet(CharSet.Unicode)]
+
 namespace NRfidApi
 {
     /// <summary>
     ///   <para>Generators error codes.</para>
     /// </summary>
-    internal enum RFID_RESULT
+    public enum RFID_RESULT
     {
         ///<summary>The operation was completed successfully.</summary>
         RFID_RESULT_OK = 0,
@@ -247,11 +249,14 @@ namespace NRfidApi
         ///<summary>Power down err.</summary>
         RFID_POWER_DOWN_ERR,
         //Self defined error messages
-        RFID_USED				=8192
+        RFID_USED				=8192,
+
+        RFID_RESULT_FAILURE = -1,
+        NODATA = -2
 
     }
 
-    internal enum RFID_READ_TYPE { SINGLE_READ = 0, CONTINUOUS_READ,CONTINU_WITH_RETURN = 2 };
+    public enum RFID_READ_TYPE { SINGLE_READ = 0, CONTINUOUS_READ,CONTINU_WITH_RETURN = 2 };
 
     /// <summary>
     ///   <para>Generators notification message for async mode.</para>
@@ -365,7 +370,7 @@ namespace NRfidApi
 
     }
 
-    internal enum RFID_CALLBACK_TYPE
+    public enum RFID_CALLBACK_TYPE
     {
         ///<summary>Add tag response.</summary>
         RESULT_ADD_TAG_RESPONSE = 0x02c0,
@@ -469,19 +474,19 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Specifies the memory bank to read, write, or lock in tag.</para>
     /// </summary>
-    internal enum MEM_BANK { RFID_EPC_BANK = 1, RFID_TID_BANK = 2, RFID_USER_BANK = 3, RFID_EPC_PC_BANK };
+    public enum MEM_BANK { RFID_RESERVED_BANK = 0, RFID_EPC_BANK = 1, RFID_TID_BANK = 2, RFID_USER_BANK = 3, RFID_EPC_PC_BANK };
     /// <summary>
     ///   <para>Specifies the field you want to lock or unlock to manage access to the tag's memory bank.</para>
     /// </summary>
-    internal enum LOCK_FIELD { RFID_USER_PERMALOCK = 0, RFID_USER_PWD_WR_LOCK, RFID_USER_PWD_RW_LOCK, RFID_KILL_PWD_READ_WRITE_LOCK, RFID_KILL_PWD_PERMALOCK };
+    public enum LOCK_FIELD { RFID_USER_PERMALOCK = 0, RFID_USER_PWD_WR_LOCK, RFID_USER_PWD_RW_LOCK, RFID_KILL_PWD_READ_WRITE_LOCK, RFID_KILL_PWD_PERMALOCK };
     /// <summary>
     ///   <para>Specifies the field you want to permalock or unlock to manage access to the tag's memory bank without being able to reset it.</para>
     /// </summary>
-    internal enum PERMALOCK_FIELD { RFID_USER = 0, RFID_EPC, RFID_ACCESS_PWD, RFID_KILL_PWD };
+    public enum PERMALOCK_FIELD { RFID_USER = 0, RFID_EPC, RFID_ACCESS_PWD, RFID_KILL_PWD };
     /// <summary>
     ///   <para>Specifies the state in which a memory bank is to be locked.</para>
     /// </summary>
-    internal enum LOCK_STATE { RFID_UNLOCK_STATE = 0, RFID_LOCK_STATE, RFID_PERMALOCK_STATE };
+    public enum LOCK_STATE { RFID_UNLOCK_STATE = 0, RFID_LOCK_STATE, RFID_PERMALOCK_STATE };
     /// <summary>
     ///   <para>Specifies the state in which a kill bank is to be locked.</para>
     /// </summary>
@@ -490,7 +495,7 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Specifies the frequency hopping mode.</para>
     /// </summary>
-    internal enum HOPPING_MODE
+    public enum HOPPING_MODE
     {
         ///<summary>Auto hopping mode.</summary>
         AUTO_HOPPING = 0,
@@ -536,6 +541,8 @@ namespace NRfidApi
         AS915AUS2_LOW,
         AS915AUS2_HIGH,
 
+        ANONYMOUS = -1,
+
     }
 
 
@@ -577,13 +584,13 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Specify the target that you want to communicate with using Query command.</para>
     /// </summary>
-    internal enum SESSION_TARGET { SESSION_TARGET_A = 0, SESSION_TARGET_B, SESSION_TARGET_AB, SESSION_TARGET_BA };
+    public enum SESSION_TARGET { SESSION_TARGET_A = 0, SESSION_TARGET_B, SESSION_TARGET_AB, SESSION_TARGET_BA };
 
 
     /// <summary>
     ///   <para>Specify the session you want to communicate with using the Query command in the EPCglobalG2 algorithm.</para>
     /// </summary>
-    internal enum SESSION_TYPE { SESSION_0 = 0, SESSION_1, SESSION_2, SESSION_3 };
+    public enum SESSION_TYPE { SESSION_0 = 0, SESSION_1, SESSION_2, SESSION_3 };
 
 
     /// <summary>
@@ -601,7 +608,7 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Represents the params of identity information of a tag.</para>
     /// </summary>
-    internal unsafe struct RFIDMASKPARAMS
+    public unsafe struct RFIDMASKPARAMS
     {
 	    ///<summary>Data for matching on a tag.</summary>
 	    public byte *MaskData;
@@ -609,12 +616,19 @@ namespace NRfidApi
 	    public UInt32 MaskBitLength;
 	    ///<summary>Address to begin matching from.</summary>
 	    public UInt32 MaskBitPointer;
+        ///<summary>Hex digits for matching on a tag.</summary>
+        [MarshalAs(UnmanagedType.LPWStr)]
+        public string MaskPattern;
+        ///<summary>Memory bank of MaskPattern.</summary>
+        public MEM_BANK MemBank;
+        ///<summary>Hex digit in MemBank to begin matching from.</summary>
+        public int nOffSet;
     };
 
     /// <summary>
     ///   <para>Represents the extended params of identity information of a tag. This type support select flag and EBV only matching</para>
     /// </summary>
-    internal unsafe struct RFIDMASKPARAMS_EX
+    public unsafe struct RFIDMASKPARAMS_EX
     {
         ///<summary>Data for matching on a tag.</summary>
         public byte* MaskData;
@@ -630,7 +644,7 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Represents the extended params of identity information of a tag. This type support select flag and EBV only matching</para>
     /// </summary>
-    internal unsafe struct RFIDSELMASKPARAMS_EX
+    public unsafe struct RFIDSELMASKPARAMS_EX
     {
         ///<summary>Data for matching on a tag.</summary>
         public byte* MaskData;
@@ -648,7 +662,7 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Represents the region on specified memory bank in the tag to apply action to.</para>
     /// </summary>
-    internal struct LOCKUNLOCKFIELD
+    public struct LOCKUNLOCKFIELD
     {
 	    ///<summary>Specifies which field you want to apply.</summary>
 	    public LOCK_FIELD LockField;
@@ -659,13 +673,28 @@ namespace NRfidApi
     /// <summary>
     ///   <para>Represents the parameters of enable or disable air duration.</para>
     /// </summary>
-    internal struct AIRDURAPARAMS
+    public struct AIRDURAPARAMS
     {
 	    ///<summary>Enable air duration.</summary>
 	    public byte  bEnable;
 	    ///<summary>The totla air duration.</summary>
 	    public UInt32 nTotal;
     };
+
+    /// <summary>
+    ///   <para>Represents a result sent by the reader in async mode.</para>
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct RFIDCALLBACKDATA
+    {
+        public RFID_CALLBACK_TYPE CallbackType;
+        public IntPtr wParam;
+        public IntPtr lParam;
+    };
+
+    public delegate void RfidCallbackProc(RFIDCALLBACKDATA CallbackData);
+
+    public enum EXTENDED_INFORMATION { };
 
     class ApiCall
     {

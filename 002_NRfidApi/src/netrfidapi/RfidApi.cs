@@ -128,7 +128,7 @@ namespace NRfidApi
 			
 			nResult = ApiCall.RfidOpen();
 			
-			if (nResult == RFID_RESULT.RFID_RESULT_SUCCESS)
+			if (nResult == RFID_RESULT.RFID_RESULT_OK)
 			{
 				// Send the Window Handle to the RfidDll
 				ApiCall.RfidSetHwnd(rfidMsgWnd.Hwnd);
@@ -149,7 +149,7 @@ namespace NRfidApi
 		public RFID_RESULT SetCallback(RfidCallbackProc CallbackProc)
 		{
 			CallbackInApp = CallbackProc;
-			return RFID_RESULT.RFID_RESULT_SUCCESS;
+			return RFID_RESULT.RFID_RESULT_OK;
 		}
 
 		public RFID_RESULT Stop()
@@ -194,12 +194,12 @@ namespace NRfidApi
                     TempMasks = new RFIDSELMASKPARAMS_EX[NumberOfMasks];
 					foreach (RFIDSELMASKPARAMS_EX Mask in Masks)
                     {
-                        MEM_BANK MemBank = Mask.MemBank;
+                        MEM_BANK MemBank = Mask.MaskMembank;
 
-                        if (MemBank == MEM_BANK.EPC || 
-                            MemBank == MEM_BANK.USER ||
-                            MemBank == MEM_BANK.TID || 
-                            MemBank == MEM_BANK.RESERVED)
+                        if (MemBank == MEM_BANK.RFID_EPC_BANK || 
+                            MemBank == MEM_BANK.RFID_USER_BANK ||
+                            MemBank == MEM_BANK.RFID_TID_BANK || 
+                            MemBank == MEM_BANK.RFID_RESERVED_BANK)
                         {
                             TempMasks[nMaskCount++] = Mask;
                         }
@@ -943,7 +943,7 @@ namespace NRfidApi
 				RFID_RESULT nResult = RFID_RESULT.RFID_RESULT_FAILURE;
 
 				nResult = ApiCall.RfidSetQValue(value);
-				if (nResult != RFID_RESULT.RFID_RESULT_SUCCESS)
+				if (nResult != RFID_RESULT.RFID_RESULT_OK)
 					throw new Exception("Q Value: 0 ~ 15");
 			}
 		}
@@ -963,7 +963,7 @@ namespace NRfidApi
 				RFID_RESULT nResult = RFID_RESULT.RFID_RESULT_FAILURE;
 
 				nResult = ApiCall.RfidSetOperationTime(value);
-				if (nResult != RFID_RESULT.RFID_RESULT_SUCCESS)
+				if (nResult != RFID_RESULT.RFID_RESULT_OK)
 					throw new Exception("OperationTime: 0 ~ 60");
 			}
 		}
@@ -983,7 +983,7 @@ namespace NRfidApi
 				RFID_RESULT nResult = RFID_RESULT.RFID_RESULT_FAILURE;
 
 				nResult = ApiCall.RfidSetPowerLevel(value);
-				if (nResult != RFID_RESULT.RFID_RESULT_SUCCESS)
+				if (nResult != RFID_RESULT.RFID_RESULT_OK)
 					throw new Exception("PowerLevel: 0 ~ 30");
 			}
 		}
@@ -992,7 +992,7 @@ namespace NRfidApi
 		{
 			get
 			{
-				SESSION_TYPE nSession = SESSION_TYPE.SESSION0;
+				SESSION_TYPE nSession = SESSION_TYPE.SESSION_0;
 				
 				ApiCall.RfidGetSession(ref nSession);
 
@@ -1004,7 +1004,7 @@ namespace NRfidApi
 			}
 		}
 
-		public INVENTORIED_STATE InventoryTarget
+		public SESSION_TARGET InventoryTarget
 		{
 			get
 			{
@@ -1020,7 +1020,7 @@ namespace NRfidApi
 			
 				Marshal.FreeHGlobal(pInventoryState);
 
-				return (INVENTORIED_STATE)nInventoryState;
+				return (SESSION_TARGET)nInventoryState;
 			}
 			set
 			{
@@ -1076,8 +1076,8 @@ namespace NRfidApi
                 else if (value > 4000)	value = 4000;
 
                 RFID_RESULT Result = ApiCall.RfidSetLbtTime(value);
-                if (Result == RFID_RESULT.RFID_RESULT_SUCCESS) return;
-                if (Result == RFID_RESULT.RFID_RESULT_NOT_SUPPORTED)
+                if (Result == RFID_RESULT.RFID_RESULT_OK) return;
+                if (Result == RFID_RESULT.RFID_COMMUNICATION_ERROR_SALEN)
                     throw new Exception("Not Supported");
                 else
                     throw new Exception("Command Error");
@@ -1096,7 +1096,7 @@ namespace NRfidApi
 				RFID_RESULT nResult = RFID_RESULT.RFID_RESULT_FAILURE;
 
 				nResult = ApiCall.RfidSetSelects(value);
-				if (nResult != RFID_RESULT.RFID_RESULT_SUCCESS)
+				if (nResult != RFID_RESULT.RFID_RESULT_OK)
 					throw new Exception("Selects: 0 ~ 255");
 			}
 		}
@@ -1136,7 +1136,7 @@ namespace NRfidApi
 				bool bEnable = false;
 
 				RFID_RESULT Result = ApiCall.RfidGetTagFocusStatus(ref bEnable);
-				if (Result == RFID_RESULT.RFID_RESULT_SUCCESS) 
+				if (Result == RFID_RESULT.RFID_RESULT_OK) 
 				{
 					return bEnable;
 				} 
@@ -1149,8 +1149,8 @@ namespace NRfidApi
 			set
 			{
 				RFID_RESULT Result = ApiCall.RfidSetTagFocus(value);
-                if (Result == RFID_RESULT.RFID_RESULT_SUCCESS) return;
-                if (Result == RFID_RESULT.RFID_RESULT_NOT_SUPPORTED)
+                if (Result == RFID_RESULT.RFID_RESULT_OK) return;
+                if (Result == RFID_RESULT.RFID_COMMUNICATION_ERROR_SALEN)
                     throw new Exception("Not Supported");
                 else
                     throw new Exception("Command Error");
@@ -1187,7 +1187,7 @@ namespace NRfidApi
 				string Result = string.Empty;
 
 
-                if (ApiCall.RfidGetOemId(OemID) == RFID_RESULT.RFID_RESULT_SUCCESS)
+                if (ApiCall.RfidGetOemId(OemID) == RFID_RESULT.RFID_RESULT_OK)
                 {
                     Result = OemID.Substring(0, (OemID.IndexOf('\0')));
                 }
