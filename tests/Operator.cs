@@ -62,6 +62,14 @@ namespace Tests
             Raise(form, "OnKeyDown", new KeyEventArgs((Keys)key));
         }
 
+        // the way the keyboard's arrows come, before the list takes them
+        public static void Arrow(Form form, Keys key)
+        {
+            Message msg = new Message();
+            typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Message).MakeByRefType(), typeof(Keys) }, null)
+                .Invoke(form, new object[] { msg, key });
+        }
+
         public static void KeyUp(Control form, int key)
         {
             Raise(form, "OnKeyUp", new KeyEventArgs((Keys)key));

@@ -151,13 +151,13 @@ namespace Tests
         public void P5_Power_StepsBetweenMaxAndMinAndReachesTheReader()
         {
             FormSearch form = Start(power: "27");
-            Operator.KeyDown(form, 40);
+            Operator.Arrow(form, Keys.Down);
             Assert.Equal("MIN", Label(form, "labelPWR"));
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
             Operator.KeyDown(form, 40);
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
             Operator.KeyDown(form, 38);
-            Operator.KeyDown(form, 38);
+            Operator.Arrow(form, Keys.Up);
             Assert.Equal("7%", Label(form, "labelPWR"));
             Assert.Equal("26", Convert.ToString(form.dtSetting.Rows[0]["Power"]));
             Assert.Equal(26u, ClassAT_UHF.rfid.PowerLevel);

@@ -1619,6 +1619,17 @@ namespace MILENO
             }
 		}
 
+        // стрелки Up/Down (мощность) до таблицы, которая забирает их себе
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
+        {
+            if ((keyData == Keys.Up) || (keyData == Keys.Down))
+            {
+                FormSearch_KeyDown(this, new KeyEventArgs(keyData));
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
 		private void FormSearch_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
             if ((e.KeyValue == 239)&&(!BreadTags))
