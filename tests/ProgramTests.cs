@@ -46,7 +46,8 @@ namespace Tests
         {
             BigInteger epc = (new BigInteger(0x30) << 88) | (new BigInteger(1) << 85) | (new BigInteger(3) << 82)
                 | (new BigInteger(company) << 52) | (new BigInteger(item) << 38) | serial;
-            return epc.ToString("X24").Substring(epc.ToString("X24").Length - 24);
+            string hex = epc.ToString("X24");
+            return hex.Substring(hex.Length - 24);
         }
 
         static string Binary(string hex)

@@ -31,9 +31,10 @@ namespace MILENO
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            Color txtColour = bPushed ? pushedTxtColour : normalTxtColour;
             e.Graphics.Clear(normalBtnColour);
-            using (Pen pen = new Pen(bPushed ? pushedTxtColour : normalTxtColour))
-            using (SolidBrush brush = new SolidBrush(bPushed ? pushedTxtColour : normalTxtColour))
+            using (Pen pen = new Pen(txtColour))
+            using (SolidBrush brush = new SolidBrush(txtColour))
             using (StringFormat format = new StringFormat())
             {
                 e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
