@@ -62,8 +62,8 @@ namespace Tests
             Raise(form, "OnKeyDown", new KeyEventArgs((Keys)key));
         }
 
-        // the way the keyboard's arrows come, before the list takes them
-        public static void Arrow(Form form, Keys key)
+        // the way the keyboard's arrows, digits and Backspace come, before the list takes them
+        public static void Keyboard(Form form, Keys key)
         {
             Message msg = new Message();
             typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Message).MakeByRefType(), typeof(Keys) }, null)

@@ -38,7 +38,7 @@ namespace Tests
         static void Type(FormSearch form, string digits)
         {
             foreach (char c in digits)
-                Operator.KeyDown(form, c);
+                Operator.Keyboard(form, (Keys)c);
         }
 
         // SGTIN-96: header 0x30, filter 1, partition 3, company 30 bits, indicator+item 14 bits, serial 38 bits
@@ -124,7 +124,7 @@ namespace Tests
         {
             FormSearch form = Start();
             Type(form, "46070");
-            Operator.KeyDown(form, (int)Keys.Back);
+            Operator.Keyboard(form, Keys.Back);
             Operator.KeyDown(form, (int)Keys.A);
             Assert.Equal("4607", Label(form, "labelTask"));
             for (int i = 0; i < 5; i++)
@@ -152,13 +152,13 @@ namespace Tests
         public void P5_Power_StepsBetweenMaxAndMinAndReachesTheReader()
         {
             FormSearch form = Start(power: "27");
-            Operator.Arrow(form, Keys.Down);
+            Operator.Keyboard(form, Keys.Down);
             Assert.Equal("MIN", Label(form, "labelPWR"));
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
             Operator.KeyDown(form, 40);
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
             Operator.KeyDown(form, 38);
-            Operator.Arrow(form, Keys.Up);
+            Operator.Keyboard(form, Keys.Up);
             Assert.Equal("7%", Label(form, "labelPWR"));
             Assert.Equal("26", Convert.ToString(form.dtSetting.Rows[0]["Power"]));
             Assert.Equal(26u, ClassAT_UHF.rfid.PowerLevel);
@@ -173,6 +173,7 @@ namespace Tests
             Assert.True(form.BreadTags);
             Assert.Equal(Color.Green, Operator.Get<Panel>(form, "panelState").BackColor);
             Assert.Equal("3", form.labelCount.Text);
+            Assert.Equal(1, Operator.Get<DataGrid>(form, "ViewTable").VisibleRowCount);
             DataRow row = form.TaskCurrent.Select("TID = 'E2003411B8021234'")[0];
             long serial = 0x11B8021234L;
             Assert.Equal("1.460701234.0567." + serial, row["SGTIN"]);

@@ -110,6 +110,7 @@ namespace MILENO
             this.ViewTable.BackgroundColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(49)))), ((int)(((byte)(67)))));
             this.ViewTable.Location = new System.Drawing.Point(7, 33);
             this.ViewTable.Name = "ViewTable";
+            this.ViewTable.ReadOnly = true;
             this.ViewTable.Size = new System.Drawing.Size(224, 234);
             this.ViewTable.TabIndex = 8;
             this.ViewTable.Resize += new System.EventHandler(this.ViewTable_Resize);

@@ -145,6 +145,9 @@ namespace MILENO
             dtResult = InitResultTable("ResultView");
             dtReadData =  InitReadTable("ReadData");
             dtSetting = InitSettingTable("Settings");
+            // список только для просмотра, без новой строки
+            dtResult.DefaultView.AllowNew = false;
+            TaskCurrent.DefaultView.AllowNew = false;
 
             LoadSetting();
             initViewTable();
@@ -580,6 +583,9 @@ namespace MILENO
 					drResult["QUANTITY"] = GetGTIN_Q(Convert.ToString(drResult["GTIN"]));
 				}
 			}
+			// первую строку после пустой и изменённые значения таблица сама не показывает
+			((CurrencyManager)BindingContext[ViewTable.DataSource]).Refresh();
+			ViewTable.Invalidate();
          }
 
         public bool CheckGTIN(string szGTIN)
@@ -1619,10 +1625,10 @@ namespace MILENO
             }
 		}
 
-        // стрелки Up/Down (мощность) до таблицы, которая забирает их себе
+        // стрелки Up/Down (мощность), цифры и Backspace (GTIN) до таблицы, которая забирает их себе
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
-            if ((keyData == Keys.Up) || (keyData == Keys.Down))
+            if ((keyData == Keys.Up) || (keyData == Keys.Down) || (keyData == Keys.Back) || ((keyData >= Keys.D0) && (keyData <= Keys.D9)))
             {
                 FormSearch_KeyDown(this, new KeyEventArgs(keyData));
                 return true;
