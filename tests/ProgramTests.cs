@@ -192,6 +192,17 @@ namespace Tests
             Operator.KeyDown(form, 240);
             Assert.False(form.BreadTags);
             Assert.Equal(Color.Gray, Operator.Get<Panel>(form, "panelState").BackColor);
+
+            // a write or a lock that throws after a good read (here the module is closed) is no success
+            ClassAT_UHF uhf = Operator.Get<ClassAT_UHF>(form, "myAtidUHF");
+            const string E4 = "000000000000000000000004";
+            Assert.NotEqual("", uhf.GetTID(E4));
+            ClassAT_UHF.rfid.Close();
+            Assert.Equal("", uhf.WriteEPC((string)row["EPC"], E4));
+            ClassAT_UHF.rfid.Open();
+            Assert.NotEqual("", uhf.GetTID(E4));
+            ClassAT_UHF.rfid.Close();
+            Assert.Equal("", uhf.LockEPC(E4));
             Operator.Stop(form);
         }
 
@@ -311,7 +322,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rules_ChipSerialsAndTheShortTidFallback()
+        public void Rules_ChipSerialsTheShortTidFallbackAndTheTidOfAGivenEpc()
         {
             FormSearch form = Start();
             ClassAT_UHF uhf = Operator.Get<ClassAT_UHF>(form, "myAtidUHF");
@@ -320,6 +331,8 @@ namespace Tests
             Assert.NotEqual(uhf.ccChipDictionary.EPCbyTIDChip("E28011052000FFC1F0B20A52"), uhf.ccChipDictionary.EPCbyTIDChip("E28011052000FFC1F0B20A51"));
             Assert.Equal("E2003411B8021234", uhf.GetTID("000000000000000000000003"));
             Assert.Equal("E28068102000000A1B2C3D4E", uhf.GetTID("000000000000000000000002"));
+            uhf.GetEPC("000000000000000000000002");
+            Assert.Equal("E28068102000000A1B2C3D4E", form.dtReadData.Select("EPC = '000000000000000000000002'")[0]["TID"]);
             Operator.Stop(form);
 
             Operator.Field("000000000000000000000009 E2C011A2B8021234");

@@ -190,6 +190,7 @@ namespace MILENO
 
             MEM_BANK membank;
             membank = MEM_BANK.RFID_EPC_BANK;
+            result = RFID_RESULT.RFID_API_UNKNOWN_FAULT;
             try
             {
                 rfid.OperationTime = 2000;
@@ -215,6 +216,7 @@ namespace MILENO
             MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 8;
 
+            result = RFID_RESULT.RFID_API_UNKNOWN_FAULT;
             try
             {
                 rfid.OperationTime = 2000;
@@ -369,10 +371,11 @@ namespace MILENO
             MaskParam.MaskPattern = "3000" + EPC;
             MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
             MaskParam.nOffSet = 4;
+            result = RFID_RESULT.RFID_API_UNKNOWN_FAULT;
             try
             {
                 rfid.OperationTime = 2;
-                result = rfid.ReadMemBank(isBackgroundRead, membank, 0, 6, false, null, szTID);
+                result = rfid.ReadMemBank(isBackgroundRead, membank, 0, 6, false, null, ref MaskParam, szTID);
                 rfid.OperationTime = 0;
             }
             catch (Exception e)
@@ -382,6 +385,7 @@ namespace MILENO
 
             if (result == RFID_RESULT.RFID_RESULT_OK)
             {
+                outEPC = EPC;
                 outTID = szTID.Substring(0, szTID.IndexOf('\0'));
                 BReadTID = false;
             }

@@ -100,6 +100,7 @@ namespace MILENO
                 {
                     MessageBox.Show("Ошибка подключения к RFID-модулю.\r\n Закройте остальные программы и повторите попытку.");
                     this.Close();
+                    return;
                 }
 
                 ClassAtidSettings.Instance.serial = myAtidUHF.GetSerial();
@@ -159,18 +160,20 @@ namespace MILENO
 
             try                                                                     
             {
-                FileStream fsReadXml = new FileStream("\\Flash disk\\category.xml", FileMode.Open, FileAccess.Read);
-                kCat.ReadXml(fsReadXml);
-                fsReadXml.Close();
+                using (FileStream fsReadXml = new FileStream("\\Flash disk\\category.xml", FileMode.Open, FileAccess.Read))
+                {
+                    kCat.ReadXml(fsReadXml);
+                }
             }
             catch (Exception we_eror)
             {}
             
             try
             {
-                FileStream fsReadXml = new FileStream("\\Flash disk\\Type.xml", FileMode.Open, FileAccess.Read);
-                kType.ReadXml(fsReadXml);
-                fsReadXml.Close();
+                using (FileStream fsReadXml = new FileStream("\\Flash disk\\Type.xml", FileMode.Open, FileAccess.Read))
+                {
+                    kType.ReadXml(fsReadXml);
+                }
             }
             catch (Exception servsdoce_error)
             {}
@@ -851,7 +854,9 @@ namespace MILENO
 
                             }
                             catch (Exception e_process_tag)
-                            {}
+                            {
+                                PlayError();
+                            }
                         }
                     }
                 }
@@ -1190,7 +1195,7 @@ namespace MILENO
                 taskID = taskID.Replace('.', '_');
                 taskID = taskID.Replace(',', '_');
 
-                string szFileName = "Result_" + curDate.Year + curDate.Month + curDate.Day + curDate.Hour + curDate.Minute + curDate.Second + ".xml";
+                string szFileName = "Result_" + curDate.ToString("yyyyMMddHHmmss") + ".xml";
                 szFilePath = szFileName;
 
                 String szResFilePath = Path.GetDirectoryName("" + Path.DirectorySeparatorChar + "My Documents" + Path.DirectorySeparatorChar);
@@ -1727,7 +1732,7 @@ namespace MILENO
                     Directory.CreateDirectory("" + szResFilePath + "" + Path.DirectorySeparatorChar + "Results");
                 }
 
-                string szFileName = "log_" + curDate.Year + curDate.Month + curDate.Day + curDate.Hour + curDate.Minute + curDate.Second + ".txt";
+                string szFileName = "log_" + curDate.ToString("yyyyMMddHHmmss") + ".txt";
                 szResFilePath = Path.GetDirectoryName("" + Path.DirectorySeparatorChar + "My Documents" + Path.DirectorySeparatorChar + "Results" + Path.DirectorySeparatorChar);
 
                 string szFullPath = Path.Combine(szResFilePath, szFileName);

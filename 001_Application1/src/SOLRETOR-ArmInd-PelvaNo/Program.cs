@@ -286,7 +286,8 @@ namespace MILENO
         public static void Main()
         {
             formSearch = new FormSearch();
-            Application.Run(new FormSplash());
+            if (!formSearch.IsDisposed)
+                Application.Run(new FormSplash());
         }
 
         public static void ProcessNewTag(string epc, string tid)
