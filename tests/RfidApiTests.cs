@@ -216,15 +216,16 @@ namespace Tests
             Assert.Equal(0xCAFEu, value);
         });
 
-        // SetSelectMask: no masks -> any tag; a mask of unknown bank ends the list; a count beyond the array is no harm.
+        // SetSelectMask: no masks -> any tag; a mask of unknown bank ends the list; a count beyond or short of the array is no harm.
         [Fact]
-        public void R1_SelectMasks_NullUnknownBankEndsListCountBeyondArray() => With(Field, rfid =>
+        public void R1_SelectMasks_NullUnknownBankEndsListCountBeyondOrShortOfArray() => With(Field, rfid =>
         {
             Assert.Equal(E1, Text(b => rfid.ReadEpcEx(true, SINGLE_READ, null, 0, b)));
             fixed (byte* e2 = Bytes(E2), e3 = Bytes(E3))
             {
                 RFIDSELMASKPARAMS_EX[] masks = { Select(e3), Select(e2, (MEM_BANK)7), Select(e2) }, one = { Select(e2) };
                 Assert.Equal(E3, Text(b => rfid.ReadEpcEx(true, SINGLE_READ, masks, 3, b)));
+                Assert.Equal(E3, Text(b => rfid.ReadEpcEx(true, SINGLE_READ, masks, 0, b)));
                 Assert.Equal(E2, Text(b => rfid.ReadEpcEx(true, SINGLE_READ, one, 5, b)));
             }
         });

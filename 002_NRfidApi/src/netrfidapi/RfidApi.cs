@@ -191,7 +191,7 @@ namespace NRfidApi
             {
                 try
                 {
-                    TempMasks = new RFIDSELMASKPARAMS_EX[NumberOfMasks];
+                    TempMasks = new RFIDSELMASKPARAMS_EX[Masks.Length];
 					foreach (RFIDSELMASKPARAMS_EX Mask in Masks)
                     {
                         MEM_BANK MemBank = Mask.MaskMembank;
