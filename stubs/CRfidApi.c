@@ -1,7 +1,7 @@
 /*
  * Stand-in for CRfidApi.dll, the native driver of the UHF RFID reader module
  * of the Windows CE handheld, built as libCRfidApi.so for the P/Invoke calls of
- * 002_NRfidApi (ApiCall.cs).  It is a plain simulated UHF (EPC Gen2) module for
+ * NRfidApi (ApiCall.cs).  It is a plain simulated UHF (EPC Gen2) module for
  * running and testing the program without the device: there is no radio; the
  * field of tags comes from the text file named by the environment variable
  * RFID_FIELD, read again at each RfidOpen (unset or unreadable: empty field).
