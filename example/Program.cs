@@ -51,13 +51,13 @@ static class Program
     static unsafe int Main()
     {
         string buf;
-        Console.WriteLine("L1 reader life (field: {0})", Environment.GetEnvironmentVariable("RFID_FIELD"));
+        Console.WriteLine("reader life (field: {0})", Environment.GetEnvironmentVariable("RFID_FIELD"));
         Show("PowerOn", rfid.PowerOn());
         Show("Open", rfid.Open());
         Show("IsOpen", rfid.IsOpen());
         Show("SetCallback", rfid.SetCallback(Callback));
 
-        Console.WriteLine("L2 inventory");
+        Console.WriteLine("inventory");
         Show("ReadEpc sync", rfid.ReadEpc(true, RFID_READ_TYPE.SINGLE_READ, buf = Buffer()), buf);
         Show("ReadEpc async, continuous", rfid.ReadEpc(false, RFID_READ_TYPE.CONTINUOUS_READ, Buffer()));
         Show("IsRunning", rfid.IsRunning());
@@ -75,7 +75,7 @@ static class Program
             Show("ReadEpcEx select " + last, rfid.ReadEpcEx(true, RFID_READ_TYPE.SINGLE_READ, select, 1, buf = Buffer()), buf);
         }
 
-        Console.WriteLine("L3 read tag memory");
+        Console.WriteLine("read tag memory");
         RFIDMASKPARAMS mask = Mask(first);
         Show("ReadMemBank TID of " + first, rfid.ReadMemBank(true, MEM_BANK.RFID_TID_BANK, 0, 0, false, null, ref mask, buf = Buffer()), buf);
         fixed (byte* epc = Bytes(second))
@@ -88,7 +88,7 @@ static class Program
             Show("ReadMemBankEx TID of " + second, rfid.ReadMemBankEx(true, MEM_BANK.RFID_TID_BANK, 0, 0, false, null, ref ex, buf = Buffer()), buf);
         }
 
-        Console.WriteLine("L4 write");
+        Console.WriteLine("write");
         string written = "ABCD" + first.Substring(4);
         Show("WriteMemBank EPC " + written, rfid.WriteMemBank(true, MEM_BANK.RFID_EPC_BANK, 2, written, false, null, ref mask));
         RFIDMASKPARAMS newMask = Mask(written);
@@ -96,7 +96,7 @@ static class Program
         Show("ReadEpc " + first, rfid.ReadEpc(true, RFID_READ_TYPE.SINGLE_READ, ref mask, buf = Buffer()), buf);
 
         // The sample tags have no user memory: the lock shown is the kill password's (reserved bank, words 0-1).
-        Console.WriteLine("L5 lock (tag {0})", second);
+        Console.WriteLine("lock (tag {0})", second);
         mask = Mask(second);
         LOCKUNLOCKFIELD field = new LOCKUNLOCKFIELD();
         field.LockField = LOCK_FIELD.RFID_KILL_PWD_READ_WRITE_LOCK;
@@ -111,7 +111,7 @@ static class Program
         Show("BlockPermalock report (async)", rfid.BlockPermalock(false, 0, MEM_BANK.RFID_USER_BANK, 0, 0, false, null, ref mask));
         Show("AlienBlockReadLock user 0x01", rfid.AlienBlockReadLock(true, MEM_BANK.RFID_USER_BANK, 0x01, false, null, ref mask));
 
-        Console.WriteLine("L6 kill (tag {0})", last);
+        Console.WriteLine("kill (tag {0})", last);
         mask = Mask(last);
         Show("KillTag", rfid.KillTag(true, "00000000", false, ref mask));
         Show("ReadEpc " + last, rfid.ReadEpc(true, RFID_READ_TYPE.SINGLE_READ, ref mask, buf = Buffer()), buf);
@@ -119,7 +119,7 @@ static class Program
         Show("ReadEpc async", rfid.ReadEpc(false, RFID_READ_TYPE.SINGLE_READ, Buffer()));
         Show("tags answering", inventory.Count);
 
-        Console.WriteLine("L7 settings");
+        Console.WriteLine("settings");
         rfid.PowerLevel = 20; Show("PowerLevel = 20", rfid.PowerLevel);
         rfid.QValue = 6; Show("QValue = 6", rfid.QValue);
         rfid.OperationTime = 500; Show("OperationTime = 500", rfid.OperationTime);
@@ -144,7 +144,7 @@ static class Program
         Show("SetDefault", rfid.SetDefault());
         Show("QValue, PowerLevel", rfid.QValue + ", " + rfid.PowerLevel);
 
-        Console.WriteLine("L8 information");
+        Console.WriteLine("information");
         Show("FirmwareVersion", rfid.FirmwareVersion);
         Show("ProtocolVersion", rfid.ProtocolVersion);
         Show("ModuleType", "0x" + rfid.ModuleType.ToString("X2") + (rfid.ModuleType == RfidApi.MODULE_TYPE_I2000 ? " (I2000)" : ""));
@@ -156,7 +156,7 @@ static class Program
         Show("SetR2000Reg(0, 0x0700, 0x1234)", rfid.SetR2000Reg(0, 0x0700, 0x1234));
         Show("GetR2000Reg(0, 0x0700)", rfid.GetR2000Reg(0, 0x0700, ref value) + " 0x" + value.ToString("X4"));
 
-        Console.WriteLine("L1 reader life, end");
+        Console.WriteLine("reader life, end");
         rfid.Close();
         Show("Close; IsOpen", rfid.IsOpen());
         rfid.PowerOff();

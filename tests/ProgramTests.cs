@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_Start_ShowsSplashWithSerialThenMainWindowWithReaderOpen()
+        public void Start_ShowsSplashWithSerialThenMainWindowWithReaderOpen()
         {
             Operator.Field(Tags);
             Operator.Settings(GLN);
@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_Settings_RefuseBadGlnThenSaveAndSwitchTheList()
+        public void Settings_RefuseBadGlnThenSaveAndSwitchTheList()
         {
             FormSearch form = Start(gln: "");
             using (Answers answers = new Answers(DialogResult.OK))
@@ -120,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_GtinByKeys_DigitsAppendAndBackspaceTakesOff()
+        public void GtinByKeys_DigitsAppendAndBackspaceTakesOff()
         {
             FormSearch form = Start();
             Type(form, "46070");
@@ -134,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P4_GtinByBarcode_ScanFillsAThirteenDigitCodeOnly()
+        public void GtinByBarcode_ScanFillsAThirteenDigitCodeOnly()
         {
             FormSearch form = Start();
             Operator.KeyDown(form, 239);
@@ -149,7 +149,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P5_Power_StepsBetweenMaxAndMinAndReachesTheReader()
+        public void Power_StepsBetweenMaxAndMinAndReachesTheReader()
         {
             FormSearch form = Start(power: "27");
             Operator.Keyboard(form, Keys.Down);
@@ -166,7 +166,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P6_EncodeTags_WritesEachKnownChipOnceAndLocksIt()
+        public void EncodeTags_WritesEachKnownChipOnceAndLocksIt()
         {
             FormSearch form = Start(lockTag: "1");
             Encode(form, 8);
@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P6_EncodeTags_TriggerChecksGtinAndGlnAndMayStopOnRelease()
+        public void EncodeTags_TriggerChecksGtinAndGlnAndMayStopOnRelease()
         {
             FormSearch form = Start(gln: "46000", onTrigger: "1");
             using (Answers answers = new Answers(DialogResult.OK))
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P7_Save_WritesTheResultFromTheChosenTemplate()
+        public void Save_WritesTheResultFromTheChosenTemplate()
         {
             FormSearch form = Start();
             using (Answers answers = new Answers(DialogResult.OK))
@@ -264,7 +264,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P8_Clear_AsksThenEmptiesTheList()
+        public void Clear_AsksThenEmptiesTheList()
         {
             FormSearch form = Start();
             Encode(form, 2);
@@ -285,7 +285,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P9_Exit_SavesWhenToldAndStopsTheReader()
+        public void Exit_SavesWhenToldAndStopsTheReader()
         {
             FormSearch form = Start();
             Encode(form, 2);

@@ -14,7 +14,7 @@ using static NRfidApi.RFID_RESULT;
 
 namespace Tests
 {
-    // NRfidApi.RfidApi on the stand-in module: its jobs (L1-L8), then its own rules (R1-R6).
+    // NRfidApi.RfidApi on the stand-in module: its jobs, then its own rules.
     public unsafe class RfidApiTests
     {
         const RFID_RESULT OK = RFID_RESULT_OK, Refused = RFID_RESULT_TAG_ACCESS_ERROR;
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L1_Life_OpenRunStopClose() => With(Field, rfid =>
+        public void Life_OpenRunStopClose() => With(Field, rfid =>
         {
             Assert.True(rfid.IsOpen());
             Assert.False(rfid.IsRunning());
@@ -101,7 +101,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L2_Inventory_SyncAsyncAndSelectMasks() => With(Field, rfid =>
+        public void Inventory_SyncAsyncAndSelectMasks() => With(Field, rfid =>
         {
             Assert.Equal(E1, Text(b => rfid.ReadEpc(true, SINGLE_READ, b)));
             List<string> texts = Collect(rfid);
@@ -116,7 +116,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L3_ReadMemBank_TidOfTheMaskedTag() => With(Field, rfid =>
+        public void ReadMemBank_TidOfTheMaskedTag() => With(Field, rfid =>
         {
             RFIDMASKPARAMS m = Mask(E2);
             Assert.Equal(T2, Text(b => rfid.ReadMemBank(true, RFID_TID_BANK, 0, 6, false, null, ref m, b)));
@@ -128,7 +128,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L4_WriteMemBank_NewEpcOfTheMaskedTagReadsBack() => With(Field, rfid =>
+        public void WriteMemBank_NewEpcOfTheMaskedTagReadsBack() => With(Field, rfid =>
         {
             const string written = "ABCD00000000000000000002";
             RFIDMASKPARAMS m = Mask(E2);
@@ -140,7 +140,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L5_Locks_RefuseWhatTheyLock() => With(new[] { Field[0] + " 00010002000300040005000600070008", Field[1] }, rfid =>
+        public void Locks_RefuseWhatTheyLock() => With(new[] { Field[0] + " 00010002000300040005000600070008", Field[1] }, rfid =>
         {
             RFIDMASKPARAMS m = Mask(E1);
             Func<uint, RFID_RESULT> writeUser = word => rfid.WriteMemBank(true, RFID_USER_BANK, word, "ABCD", false, null, ref m);
@@ -163,7 +163,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L6_KillTag_WithItsPasswordThenItNoLongerAnswers() => With(new[] { Field[0], Field[1] }, rfid =>
+        public void KillTag_WithItsPasswordThenItNoLongerAnswers() => With(new[] { Field[0], Field[1] }, rfid =>
         {
             RFIDMASKPARAMS m = Mask(E1);
             Assert.Equal(OK, rfid.WriteMemBank(true, RFID_RESERVED_BANK, 0, "12345678", false, null, ref m));
@@ -177,7 +177,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L7_Settings_ReadBackAsSetUntilSetDefault() => With(Field, rfid =>
+        public void Settings_ReadBackAsSetUntilSetDefault() => With(Field, rfid =>
         {
             rfid.PowerLevel = 17;
             rfid.QValue = 9;
@@ -203,7 +203,7 @@ namespace Tests
         });
 
         [Fact]
-        public void L8_Information_PowerBandAccessedEpcAndRegisters() => With(Field, rfid =>
+        public void Information_PowerBandAccessedEpcAndRegisters() => With(Field, rfid =>
         {
             Assert.Equal(30u, rfid.MaxPwr);
             Assert.Equal(HOPPING_MODE.EUROPE_BAND, rfid.HoppingMode);
@@ -218,7 +218,7 @@ namespace Tests
 
         // SetSelectMask: no masks -> any tag; a mask of unknown bank ends the list; a count beyond or short of the array is no harm.
         [Fact]
-        public void R1_SelectMasks_NullUnknownBankEndsListCountBeyondOrShortOfArray() => With(Field, rfid =>
+        public void SelectMasks_NullUnknownBankEndsListCountBeyondOrShortOfArray() => With(Field, rfid =>
         {
             Assert.Equal(E1, Text(b => rfid.ReadEpcEx(true, SINGLE_READ, null, 0, b)));
             fixed (byte* e2 = Bytes(E2), e3 = Bytes(E3))
@@ -231,10 +231,10 @@ namespace Tests
         });
 
         [Fact]
-        public void R2_ModuleType_Code5IsI2000() => With(Field, rfid => Assert.Equal(RfidApi.MODULE_TYPE_I2000, rfid.ModuleType));
+        public void ModuleType_Code5IsI2000() => With(Field, rfid => Assert.Equal(RfidApi.MODULE_TYPE_I2000, rfid.ModuleType));
 
         [Fact]
-        public void R3_OemIdAndVersions_CutAtNul_EmptyWhenClosed() => With(Field, rfid =>
+        public void OemIdAndVersions_CutAtNul_EmptyWhenClosed() => With(Field, rfid =>
         {
             Assert.Equal(new[] { "ATID-STANDIN", "STANDIN 1.0.0", "EPC Class1 Gen2 V1.2.0" },
                 new[] { rfid.OemID, rfid.FirmwareVersion, rfid.ProtocolVersion });
@@ -244,7 +244,7 @@ namespace Tests
 
         // AirDuty's clamp (10 ~ 100) is not tested: there is no getter to observe it.
         [Fact]
-        public void R4_LbtTime_ClampedTo4000() => With(Field, rfid =>
+        public void LbtTime_ClampedTo4000() => With(Field, rfid =>
         {
             Assert.True(rfid.SetEuroMode(RfidApi.EURO_MODE_HOP));
             rfid.LBTTime = 5000;
@@ -252,7 +252,7 @@ namespace Tests
         });
 
         [Fact]
-        public void R5_Setters_ThrowTheWrapperMessages() => With(Field, rfid =>
+        public void Setters_ThrowTheWrapperMessages() => With(Field, rfid =>
         {
             Assert.Equal("Q Value: 0 ~ 15", Assert.Throws<Exception>(() => { rfid.QValue = 16; }).Message);
             Assert.Equal("PowerLevel: 0 ~ 30", Assert.Throws<Exception>(() => { rfid.PowerLevel = 31; }).Message);
@@ -268,7 +268,7 @@ namespace Tests
 
         // RFIDMsgWnd hands the callback only a WM_COPYDATA carrying WM_RFID_RESPONSE.
         [Fact]
-        public void R6_MsgWnd_IgnoresOtherMessages() => With(Field, rfid =>
+        public void MsgWnd_IgnoresOtherMessages() => With(Field, rfid =>
         {
             IntPtr hwnd = ((MessageWindow)typeof(RfidApi).GetField("rfidMsgWnd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rfid)).Hwnd;
             Delegate send = Marshal.GetDelegateForFunctionPointer(hwnd, typeof(SendMessage));   // Mono: the window's own delegate
