@@ -88,11 +88,11 @@ namespace MILENO
             string outEPC = string.Empty;
             string outTID = string.Empty;
             string buffer = new string('\0', 1024);
-            bool isBackgroundRead;
-            isBackgroundRead = true;
+            bool bSyncMode;
+            bSyncMode = true;
             // чтение первых полей видимости. если есть чип
             rfid.OperationTime = 2;
-            result = rfid.ReadMemBank(isBackgroundRead, membank, startoffset, num, false, null, buffer);
+            result = rfid.ReadMemBank(bSyncMode, membank, startoffset, num, false, null, buffer);
             rfid.OperationTime = 0;
             if (result == RFID_RESULT.RFID_RESULT_OK)
             {
@@ -110,8 +110,8 @@ namespace MILENO
         public string GetTID(string szEPC)
         {
             string sT="";
-            bool isBackgroundRead;
-            isBackgroundRead = true;
+            bool bSyncMode;
+            bSyncMode = true;
             MEM_BANK membank;
             membank = MEM_BANK.RFID_TID_BANK;
             string outTID = string.Empty;
@@ -126,7 +126,7 @@ namespace MILENO
             try
             {
                 rfid.OperationTime = 2000;
-                result = rfid.ReadMemBank(isBackgroundRead, membank, 0, 6, false, null,ref MaskParam, szTID);
+                result = rfid.ReadMemBank(bSyncMode, membank, 0, 6, false, null,ref MaskParam, szTID);
                 rfid.OperationTime = 0;
             }
             catch (Exception e) { 
@@ -140,7 +140,7 @@ namespace MILENO
                     try
                     {
                         rfid.OperationTime = 2000;
-                        result = rfid.ReadMemBank(isBackgroundRead, membank, 0, 2, false, null, ref MaskParam, buffer);
+                        result = rfid.ReadMemBank(bSyncMode, membank, 0, 2, false, null, ref MaskParam, buffer);
                         rfid.OperationTime = 0;
                     }
                     catch { }
@@ -157,7 +157,7 @@ namespace MILENO
                         try
                         {
                             rfid.OperationTime = 2000;
-                            result = rfid.ReadMemBank(isBackgroundRead, membank, 0, mlen, false, null, ref MaskParam, szTID);
+                            result = rfid.ReadMemBank(bSyncMode, membank, 0, mlen, false, null, ref MaskParam, szTID);
                             rfid.OperationTime = 0;
                         }
                         catch { }
@@ -177,8 +177,8 @@ namespace MILENO
         public string WriteEPC(string szEPC, string szEPCMask)
         {
             string sT = "";
-            bool isBackgroundRead;
-            isBackgroundRead = true;
+            bool bSyncMode;
+            bSyncMode = true;
             string outTID = string.Empty;
             string outPC = string.Empty;
             string szPC = new string('\0', 1024);
@@ -194,7 +194,7 @@ namespace MILENO
             try
             {
                 rfid.OperationTime = 2000;
-                result = rfid.WriteMemBank(isBackgroundRead, membank, 2, szEPC, false, null, ref MaskParam);
+                result = rfid.WriteMemBank(bSyncMode, membank, 2, szEPC, false, null, ref MaskParam);
                 rfid.OperationTime = 0;
             }
             catch (Exception e) { }
@@ -209,8 +209,8 @@ namespace MILENO
         public string LockEPC(string szEPCMask)
         {
             string sT = "";
-            bool isBackgroundRead;
-            isBackgroundRead = true;
+            bool bSyncMode;
+            bSyncMode = true;
             RFIDMASKPARAMS MaskParam = new RFIDMASKPARAMS();
             MaskParam.MaskPattern = szEPCMask;
             MaskParam.MemBank = MEM_BANK.RFID_EPC_BANK;
@@ -220,7 +220,7 @@ namespace MILENO
             try
             {
                 rfid.OperationTime = 2000;
-                result = rfid.Permalock(isBackgroundRead, PERMALOCK_FIELD.RFID_EPC, true, false, null, ref MaskParam);
+                result = rfid.Permalock(bSyncMode, PERMALOCK_FIELD.RFID_EPC, true, false, null, ref MaskParam);
                 rfid.OperationTime = 0;
             }
             catch (Exception e) { }
@@ -358,8 +358,8 @@ namespace MILENO
 
         public void GetEPC(string EPC)
         {
-            bool isBackgroundRead;
-            isBackgroundRead = true;
+            bool bSyncMode;
+            bSyncMode = true;
             MEM_BANK membank;
             membank = MEM_BANK.RFID_TID_BANK;
             string outEPC = string.Empty;
@@ -375,7 +375,7 @@ namespace MILENO
             try
             {
                 rfid.OperationTime = 2;
-                result = rfid.ReadMemBank(isBackgroundRead, membank, 0, 6, false, null, ref MaskParam, szTID);
+                result = rfid.ReadMemBank(bSyncMode, membank, 0, 6, false, null, ref MaskParam, szTID);
                 rfid.OperationTime = 0;
             }
             catch (Exception e)

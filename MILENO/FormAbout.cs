@@ -181,7 +181,7 @@ namespace MILENO
             int OutFileCommonMode = 0;
             int ShowShortList = 0;
             int iLockTag = 0;
-            int onTrr = 0;
+            int OnTrigger = 0;
 
             labelSerial.Text = ClassAtidSettings.Instance.serial;
 
@@ -191,7 +191,7 @@ namespace MILENO
                 OutFileCommonMode = Convert.ToInt32(MainForm.dtSetting.Rows[0]["OutFileCommonMode"]);
                 ShowShortList = Convert.ToInt32(MainForm.dtSetting.Rows[0]["ShowShortList"]);
                 iLockTag = Convert.ToInt32(MainForm.dtSetting.Rows[0]["LockTag"]);
-                onTrr = Convert.ToInt32(MainForm.dtSetting.Rows[0]["OnTrigger"]);
+                OnTrigger = Convert.ToInt32(MainForm.dtSetting.Rows[0]["OnTrigger"]);
             }
             if (OutFileCommonMode == 1)
             {
@@ -220,7 +220,7 @@ namespace MILENO
                 this.LockTag.Checked = false;
             }
 
-            cbOnlyByTrigger.Checked = onTrr == 1;
+            cbOnlyByTrigger.Checked = OnTrigger == 1;
 
         }
 

@@ -165,7 +165,7 @@ namespace MILENO
                     kCat.ReadXml(fsReadXml);
                 }
             }
-            catch (Exception we_eror)
+            catch (Exception)
             {}
             
             try
@@ -175,7 +175,7 @@ namespace MILENO
                     kType.ReadXml(fsReadXml);
                 }
             }
-            catch (Exception servsdoce_error)
+            catch (Exception)
             {}
 
             labelCount.Text = "0";
@@ -250,7 +250,7 @@ namespace MILENO
             {
                 PlaySound(@"\Windows\Success.wav", System.IntPtr.Zero, (int)(PlaySoundFlags.SND_ASYNC | PlaySoundFlags.SND_FILENAME));
             }
-            catch (Exception peay_succes_error)
+            catch (Exception)
             {}
         }
 
@@ -261,7 +261,7 @@ namespace MILENO
                 PlaySound(@"\Windows\Fail.wav", System.IntPtr.Zero, (int)(PlaySoundFlags.SND_ASYNC | PlaySoundFlags.SND_FILENAME));
 
             }
-            catch (Exception peay_error_error)
+            catch (Exception)
             {} 
         }
 
@@ -738,7 +738,7 @@ namespace MILENO
                     return "false";
                 }
             }
-            catch (Exception e_rfths) { return "false"; }
+            catch (Exception) { return "false"; }
             
             string binSGTIN = "";
 
@@ -1092,7 +1092,7 @@ namespace MILENO
                 BResultIsSaved = true;
 
             }
-            catch (Exception wefewf)
+            catch (Exception)
             {
                 MessageBox.Show("Ошибка сохранения данных.");
             }
@@ -1116,25 +1116,25 @@ namespace MILENO
             }
 
             XmlNodeList outRootNodeList = xmlOutDoc.ChildNodes;
-            XmlNodeList nodeListInUnify = outRootNodeList[1].ChildNodes;
-            XmlNodeList UnifiesiListInDocument = nodeListInUnify[0].ChildNodes;
-            XmlNodeList UnifiesListInUnifies = UnifiesiListInDocument[2].ChildNodes;
-            int iUnifiesCount = UnifiesListInUnifies.Count;
-            for (int i = 0; i < UnifiesListInUnifies.Count; i++)
+            XmlNodeList nodeListInQuery = outRootNodeList[1].ChildNodes;
+            XmlNodeList nodeListInUnify = nodeListInQuery[0].ChildNodes;
+            XmlNodeList nodeListInUnifies = nodeListInUnify[2].ChildNodes;
+            int iUnifiesCount = nodeListInUnifies.Count;
+            for (int i = 0; i < nodeListInUnifies.Count; i++)
             {
-                XmlNodeList UnifiesListInUnify = UnifiesListInUnifies[i].ChildNodes;
-                for (int j = 0; j < UnifiesListInUnify.Count; j++)
+                XmlNodeList nodeListInByGtin = nodeListInUnifies[i].ChildNodes;
+                for (int j = 0; j < nodeListInByGtin.Count; j++)
                 {
-                    XmlNodeList ByGTINListInUnifies = UnifiesListInUnify[j].ChildNodes;
+                    XmlNodeList nodeListInUnion = nodeListInByGtin[j].ChildNodes;
 
-                    for (int k = 0; k < ByGTINListInUnifies.Count; k++)
+                    for (int k = 0; k < nodeListInUnion.Count; k++)
                     {
-                        if (ByGTINListInUnifies[k].Name == "gs1_sgtin")
+                        if (nodeListInUnion[k].Name == "gs1_sgtin")
                         {
-                            XmlNode yyyy = xmlOutDoc.CreateComment(@"" + ByGTINListInUnifies[k].InnerText);
-                            ByGTINListInUnifies[k].InnerText = SGTINtoBINARY(ByGTINListInUnifies[k].InnerText);
+                            XmlNode sgtinComment = xmlOutDoc.CreateComment(@"" + nodeListInUnion[k].InnerText);
+                            nodeListInUnion[k].InnerText = SGTINtoBINARY(nodeListInUnion[k].InnerText);
 
-                            UnifiesListInUnify[j].InsertBefore(yyyy, ByGTINListInUnifies[k]);
+                            nodeListInByGtin[j].InsertBefore(sgtinComment, nodeListInUnion[k]);
                             break; // exit from k 
                         }
 
@@ -1214,7 +1214,7 @@ namespace MILENO
                 xmlOutDoc = ReWriteOutputFile(szFullPath);
                 xmlOutDoc.Save(szFullPath);
             }
-            catch (Exception qwdqw)
+            catch (Exception)
             {
                 szFilePath = "";
             }
@@ -1741,7 +1741,7 @@ namespace MILENO
                 sw.WriteLine(szData);
                 sw.Close();
             }
-            catch (Exception ewwf)
+            catch (Exception)
             {}
         }
 

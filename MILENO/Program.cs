@@ -124,7 +124,7 @@ namespace MILENO
             // 
             this.timerSplashDelay.Enabled = true;
             this.timerSplashDelay.Interval = 3000;
-            this.timerSplashDelay.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timerSplashDelay.Tick += new System.EventHandler(this.timerSplashDelay_Tick);
             // 
             // labelLoad
             // 
@@ -185,7 +185,7 @@ namespace MILENO
             return szGetSerialPort;
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timerSplashDelay_Tick(object sender, EventArgs e)
         {
             timerSplashDelay.Enabled = false;
             Program.formSearch.Show();
