@@ -265,7 +265,7 @@ namespace MILENO
             {} 
         }
 
-        private enum PlaySoundFlags : int
+        internal enum PlaySoundFlags : int
         {
             SND_SYNC = 0x0000,  // play synchronously (default)
             SND_ASYNC = 0x0001,  // play asynchronously
@@ -1553,7 +1553,7 @@ namespace MILENO
 
 			}
 
-			if(e.KeyValue == 40)
+			if(e.KeyCode == Keys.Down)
 			{
                 if (!BreadTags)
                 {
@@ -1575,7 +1575,7 @@ namespace MILENO
                 }
 			}
 			
-			if(e.KeyValue == 38)
+			if(e.KeyCode == Keys.Up)
 			{
                 if (!BreadTags)
                 {
@@ -1613,9 +1613,9 @@ namespace MILENO
 
             if (!(BreadTags || BreadBarcode))
             {
-                if ((e.KeyValue >= 48) && (e.KeyValue <= 57))
+                if ((e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9))
                 {
-                    labelTask.Text += (e.KeyValue - 48);
+                    labelTask.Text += (e.KeyCode - Keys.D0);
                 }
 
                 if (e.KeyCode == Keys.Back)

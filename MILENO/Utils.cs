@@ -4,12 +4,12 @@ namespace _Native
 {
     public class Utils
     {
-        // SND_ASYNC | SND_FILENAME, как в FormSearch.PlaySuccess
+        // как в FormSearch.PlaySuccess
         public static void PlaySound(string szFile)
         {
             try
             {
-                MILENO.FormSearch.PlaySound(szFile, IntPtr.Zero, 0x00020001);
+                MILENO.FormSearch.PlaySound(szFile, IntPtr.Zero, (int)(MILENO.FormSearch.PlaySoundFlags.SND_ASYNC | MILENO.FormSearch.PlaySoundFlags.SND_FILENAME));
             }
             catch (Exception play_error)
             {}

@@ -155,9 +155,9 @@ namespace Tests
             Operator.Keyboard(form, Keys.Down);
             Assert.Equal("MIN", Label(form, "labelPWR"));
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
-            Operator.KeyDown(form, 40);
+            Operator.KeyDown(form, (int)Keys.Down);
             Assert.Equal(28u, ClassAT_UHF.rfid.PowerLevel);
-            Operator.KeyDown(form, 38);
+            Operator.KeyDown(form, (int)Keys.Up);
             Operator.Keyboard(form, Keys.Up);
             Assert.Equal("7%", Label(form, "labelPWR"));
             Assert.Equal("26", Convert.ToString(form.dtSetting.Rows[0]["Power"]));
