@@ -60,10 +60,9 @@ namespace MILENO
                 return "";
             }
             BStartRead = true;
-            TagData TD = new TagData();
             try
             {
-                TD = GetTagData();
+                TagData TD = GetTagData();
                 if (TD.szTID.Length != 0)
                 {
                     Program.ProcessNewTag(TD.szEPC, TD.szTID);

@@ -92,7 +92,6 @@ namespace MILENO
 			//
             InitializeComponent();
 				
-			StringBuilder serialBuffer = new StringBuilder(20);
             try
             {
                 myAtidUHF = new ClassAT_UHF();
@@ -296,7 +295,6 @@ namespace MILENO
             szBarcode = szBarcode.Substring(0, szBarcode.IndexOf('\0'));
             szFormat = szFormat.Substring(0, szFormat.IndexOf('\0'));
             szECI = szECI.Substring(0, szECI.IndexOf('\0'));
-            string szResult = @"" + result.ToString();
             if (CheckGTIN(szBarcode))
             {
                 _Native.Utils.PlaySound(@"\Windows\Success.wav");
@@ -715,7 +713,7 @@ namespace MILENO
             int V = Convert.ToInt32(decValue);
             for (int i = R.Length - 1; i > -1; i--)
             {
-                R[i] = Convert.ToChar(Convert.ToInt32((Convert.ToDouble(V) % 2) + 48));
+                R[i] = Convert.ToChar((V % 2) + 48);
                 V /= 2;
             }
             string binVal = "";
@@ -817,8 +815,7 @@ namespace MILENO
                         {
                             try
                             {
-                                TagData encodeData = new TagData();
-                                encodeData = GetTagData(GTIN14, tid);
+                                TagData encodeData = GetTagData(GTIN14, tid);
                                 string szWriteResult = myAtidUHF.WriteEPC(encodeData.szEPC,epc);
                                 string szReadedTid = "";
                                 string szLockResult = "";
@@ -1102,7 +1099,7 @@ namespace MILENO
         {
             XmlDocument xmlOutDoc = new XmlDocument();
             xmlOutDoc.XmlResolver = null;
-            xmlOutDoc.Load(@"" + szFileName);
+            xmlOutDoc.Load(szFileName);
 
             xmlOutDoc.DocumentElement.SetAttribute("xmlns:xsd", "http://www.w3.org/2001/XMLSchema");
             xmlOutDoc.DocumentElement.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
@@ -1119,7 +1116,6 @@ namespace MILENO
             XmlNodeList nodeListInQuery = outRootNodeList[1].ChildNodes;
             XmlNodeList nodeListInUnify = nodeListInQuery[0].ChildNodes;
             XmlNodeList nodeListInUnifies = nodeListInUnify[2].ChildNodes;
-            int iUnifiesCount = nodeListInUnifies.Count;
             for (int i = 0; i < nodeListInUnifies.Count; i++)
             {
                 XmlNodeList nodeListInByGtin = nodeListInUnifies[i].ChildNodes;
@@ -1131,7 +1127,7 @@ namespace MILENO
                     {
                         if (nodeListInUnion[k].Name == "gs1_sgtin")
                         {
-                            XmlNode sgtinComment = xmlOutDoc.CreateComment(@"" + nodeListInUnion[k].InnerText);
+                            XmlNode sgtinComment = xmlOutDoc.CreateComment(nodeListInUnion[k].InnerText);
                             nodeListInUnion[k].InnerText = SGTINtoBINARY(nodeListInUnion[k].InnerText);
 
                             nodeListInByGtin[j].InsertBefore(sgtinComment, nodeListInUnion[k]);
@@ -1200,9 +1196,9 @@ namespace MILENO
 
                 String szResFilePath = Path.GetDirectoryName("" + Path.DirectorySeparatorChar + "My Documents" + Path.DirectorySeparatorChar);
 
-                if (!Directory.Exists("" + szResFilePath + "" + Path.DirectorySeparatorChar + "Results"))
+                if (!Directory.Exists(szResFilePath + Path.DirectorySeparatorChar + "Results"))
                 {
-                    Directory.CreateDirectory("" + szResFilePath + "" + Path.DirectorySeparatorChar + "Results");
+                    Directory.CreateDirectory(szResFilePath + Path.DirectorySeparatorChar + "Results");
                 }
 
 
@@ -1210,8 +1206,7 @@ namespace MILENO
 
                 string szFullPath = Path.Combine(szResFilePath, szFileName);
                 dsData.WriteXml(szFullPath);
-                XmlDocument xmlOutDoc = new XmlDocument();
-                xmlOutDoc = ReWriteOutputFile(szFullPath);
+                XmlDocument xmlOutDoc = ReWriteOutputFile(szFullPath);
                 xmlOutDoc.Save(szFullPath);
             }
             catch (Exception)
@@ -1480,7 +1475,7 @@ namespace MILENO
 
 					foreach (DataRow drElmSgtin in dsFrom.Tables["sgtin"].Rows)
 					{
-						if ( Convert.ToString(Convert.ToString(drFrom["liso_Id"])) == Convert.ToString(drElmSgtin["listserial_Id"]))
+						if ( Convert.ToString(drFrom["liso_Id"]) == Convert.ToString(drElmSgtin["listserial_Id"]))
 						{
 							DataRow newRow;
 							newRow = dtTo.NewRow();
@@ -1727,9 +1722,9 @@ namespace MILENO
             {
                 String szResFilePath = Path.GetDirectoryName("" + Path.DirectorySeparatorChar + "My Documents" + Path.DirectorySeparatorChar);
 
-                if (!Directory.Exists("" + szResFilePath + "" + Path.DirectorySeparatorChar + "Results"))
+                if (!Directory.Exists(szResFilePath + Path.DirectorySeparatorChar + "Results"))
                 {
-                    Directory.CreateDirectory("" + szResFilePath + "" + Path.DirectorySeparatorChar + "Results");
+                    Directory.CreateDirectory(szResFilePath + Path.DirectorySeparatorChar + "Results");
                 }
 
                 string szFileName = "log_" + curDate.ToString("yyyyMMddHHmmss") + ".txt";

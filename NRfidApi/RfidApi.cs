@@ -27,10 +27,8 @@ namespace NRfidApi
 
 		private void RFIDCallbakProc(IntPtr CallbackData)
 		{
-			RFIDCALLBACKDATA CallbackRed = new RFIDCALLBACKDATA();
-			
-			CallbackRed = (RFIDCALLBACKDATA)Marshal.PtrToStructure(CallbackData, 
-			                                                       typeof(RFIDCALLBACKDATA));
+			RFIDCALLBACKDATA CallbackRed = (RFIDCALLBACKDATA)Marshal.PtrToStructure(CallbackData, 
+			                                                                        typeof(RFIDCALLBACKDATA));
 			
 			if (CallbackInApp != null)
 				CallbackInApp(CallbackRed);
@@ -68,10 +66,8 @@ namespace NRfidApi
 			{
 				if (m.Msg == WM_COPYDATA)
 				{
-					COPYDATA copyData = new COPYDATA();	
-					
-					copyData = (COPYDATA)Marshal.PtrToStructure(m.LParam, 
-					                                            typeof(COPYDATA));
+					COPYDATA copyData = (COPYDATA)Marshal.PtrToStructure(m.LParam, 
+					                                                     typeof(COPYDATA));
 					
 					switch (copyData.msgData)
 					{				
