@@ -1048,18 +1048,18 @@ namespace MILENO
                     }
 
                 DataSet dsOut = new DataSet();
-                string sCurDir = AppDomain.CurrentDomain.ToString();
+                string szTemplatePath = "";
                 String szAssemblyPath = "";
 
                 String assemblyLocation = System.Reflection.Assembly.GetCallingAssembly().Location;
                 szAssemblyPath = Path.GetDirectoryName(assemblyLocation);
-                sCurDir = szAssemblyPath + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + szOutFile;
+                szTemplatePath = szAssemblyPath + Path.DirectorySeparatorChar + "DatasetFormat" + Path.DirectorySeparatorChar + szOutFile;
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
 
 
 
-                xmlDoc.Load(sCurDir);
+                xmlDoc.Load(szTemplatePath);
                 Byte[] byteArray = Encoding.UTF8.GetBytes(xmlDoc.OuterXml);
                 MemoryStream myStream = new System.IO.MemoryStream(byteArray);
                 dsOut.ReadXml(myStream, XmlReadMode.InferSchema);
